@@ -241,6 +241,11 @@ namespace Play
             }
         }
 
+        private static string RemoveBOM(string text)
+        {
+            throw new NotImplementedException();
+        }
+
         private string Uri = string.Empty;
         private string ErrorMessage = string.Empty;
 
@@ -250,6 +255,11 @@ namespace Play
 
             public TimeoutWebClient()
             {
+            }
+
+            private int GetTimeout()
+            {
+                throw new NotImplementedException();
             }
 
             protected override WebRequest GetWebRequest(Uri address)

@@ -88,7 +88,7 @@ namespace Play {
 			}
 		}
 
-		public static void Set(string k, string v, string unset = "") {
+		public static void Set(string k, string v = "", string unset = "") {
 			if (IsSet(k)) {
 				Data[k] = v;
 			} else {
@@ -140,6 +140,10 @@ namespace Play {
 		}
 
 
+
+		public static int ConnTimeoutMs(int step) {
+			throw new NotImplementedException();
+		}
 
 		public static void UnsetAutoLogin() {
 			Config.Unset(StringTable.ok(1857401570));

@@ -53,7 +53,7 @@ namespace Play
 
         public static void Initialize()
         {
-            web.Globals.API(WebSocket.Method.Data);
+            web.Globals.API(web.Method.Data);
         }
 
         private static void OnUpdateCacheElapsed(object sender, System.Timers.ElapsedEventArgs e)

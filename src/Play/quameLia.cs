@@ -23,16 +23,16 @@ public static partial class quameLia {
 
     public static Dictionary<string, object> MyData = new Dictionary<string, object>();
 
-    public static Dictionary<string, object> Data = new Dictionary<string, object>();
+    public static Dictionary<string, dynamic> Data = new Dictionary<string, dynamic>();
 
     public static int StartingGame = 0;
     public static int RunGame = 0;
     public static string APIData = string.Empty;
-    public static Hub Main = null;
-    public static FriendList FriendList = null;
-    public static LoginWindow LoginW = null;
-    public static LaunchWindow LaunchW = null;
-    public static Auth AuthW = null;
+    public static Hub Main;
+    public static FriendList FriendList;
+    public static LoginWindow LoginW;
+    public static LaunchWindow LaunchW;
+    public static Auth AuthW;
 
     public static string HWID = string.Empty;
 

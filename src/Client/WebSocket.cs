@@ -1,0 +1,15 @@
+namespace quameLiaClient.WebSocket
+{
+    public enum Method
+    {
+        Data
+    }
+
+    public static class Globals
+    {
+        public static void API(Method method)
+        {
+            throw new System.NotImplementedException();
+        }
+    }
+}
