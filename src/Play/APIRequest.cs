@@ -12,7 +12,8 @@ namespace Play
 
         public APIRequest(string Req)
         {
-            this.Uri = Req;
+            // Relative routes resolve against the API address, which the setting api_url points elsewhere.
+            this.Uri = new System.Uri(new System.Uri(Config.IsSet("api_url") ? Config.Get("api_url") : "http://api.example/"), Req).ToString();
         }
 
         public Dictionary<string, object> Fetch(Action<bool, Dictionary<string, object>> CallbackMethod = null, Dictionary<string, string> POST = null, Action<string> ExcCallBack = null)
@@ -50,6 +51,9 @@ namespace Play
 
                 using (TimeoutWebClient w = new TimeoutWebClient())
                 {
+                    if (CallbackMethod == null)
+                        return FetchNow(() => w.UploadString(new Uri(this.Uri), Result));
+
                     w.UploadStringCompleted += UploadCompleted;
 
                     w.UploadStringAsync(new Uri(this.Uri), Result);
@@ -63,6 +67,9 @@ namespace Play
                 var result = string.Empty;
                 using (TimeoutWebClient w = new TimeoutWebClient())
                 {
+                    if (CallbackMethod == null)
+                        return FetchNow(() => w.DownloadString(new Uri(this.Uri)));
+
                     w.DownloadStringCompleted += (object sender, DownloadStringCompletedEventArgs e) =>
                     {
                         if (e.Error != null)
@@ -144,16 +151,38 @@ namespace Play
             }
         }
 
+        // Without a callback the request runs on this thread and its parsed answer is returned.
+        private Dictionary<string, object> FetchNow(Func<string> Request)
+        {
+            Dictionary<string, object> Answer = null;
+            this.Callback = (bool Done, Dictionary<string, object> Data) => Answer = Data;
+            try
+            {
+                Completed(null, Request());
+            }
+            catch (Exception ex)
+            {
+                Completed(ex, null);
+            }
+            return Answer;
+        }
+
         private void UploadCompleted(object sender, UploadStringCompletedEventArgs e)
         {
-            if (e.Error != null)
+            Completed(e.Error, e.Error == null ? e.Result : null);
+        }
+
+        private void Completed(Exception Failure, string Raw)
+        {
+            if (Failure != null)
             {
+                ErrorMessage = Failure.Message;
                 if (Callback != null)
                     Callback(false, null);
             }
             else
             {
-                dynamic result = RemoveBOM(e.Result);
+                dynamic result = RemoveBOM(Raw);
 
                 Dictionary<string, object> deserialized = new Dictionary<string, object>();
                 try
@@ -165,6 +194,7 @@ namespace Play
                 }
                 catch (Exception ex)
                 {
+                    ErrorMessage = ex.Message;
                     if (Callback != null)
                     {
                         Callback(false, null);
@@ -205,6 +235,7 @@ namespace Play
                 }
                 catch (Exception ex)
                 {
+                    ErrorMessage = ex.Message;
                     if (Callback != null)
                     {
                         Callback(false, null);
@@ -243,7 +274,7 @@ namespace Play
 
         private static string RemoveBOM(string text)
         {
-            throw new NotImplementedException();
+            return text.TrimStart('\uFEFF', '\u200B');
         }
 
         private string Uri = string.Empty;
@@ -259,7 +290,7 @@ namespace Play
 
             private int GetTimeout()
             {
-                throw new NotImplementedException();
+                return _nTimeOut > 0 ? _nTimeOut : 30000;
             }
 
             protected override WebRequest GetWebRequest(Uri address)
