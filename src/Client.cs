@@ -19,6 +19,7 @@ internal sealed class Client
         var wsurl = String.Concat(StringTable.Get(1857337054), ip, StringTable.Get(1857400112), port.ToString());
 
         var ws = new WebSocket(wsurl, new string[0]) { Origin = StringTable.Get(1857399926) + origin };
+        wsc = ws;
 
         if (onerr != null)
             ws.OnError += onerr;
@@ -48,6 +49,15 @@ internal sealed class Client
     public void WebSocketOpened(object sender, EventArgs e)
     {
             wsco = true;
+    }
+
+    /// <summary>
+    /// Stops the connect timer and closes the connection without waiting for the server.
+    /// </summary>
+    public void Close()
+    {
+        wsct.Stop();
+        wsc.CloseAsync();
     }
 
     private void ConnectTimeoutElapsed(object sender, System.Timers.ElapsedEventArgs e)
