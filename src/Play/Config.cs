@@ -141,8 +141,9 @@ namespace Play {
 
 
 
+		// A connection's timeout grows by 2.5 s with each step.
 		public static int ConnTimeoutMs(int step) {
-			throw new NotImplementedException();
+			return 2500 * step;
 		}
 
 		public static void UnsetAutoLogin() {
