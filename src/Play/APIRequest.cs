@@ -210,8 +210,7 @@ namespace Play
                         Error = !deserialized.ContainsKey("success") || (bool)deserialized["success"] == false;
                         if (Error == true)
                         {
-                            if (deserialized.ContainsKey("err"))
-                                ErrorMessage = (string)deserialized["err"];
+                            ErrorMessage = deserialized.ContainsKey("err") ? (string)deserialized["err"] : result;
                         }
                         else
                         {
