@@ -8,7 +8,13 @@ public static partial class quameLia {
     public static bool Updating = false;
     public static bool HubInitialized = false;
 
-    public static void Restart() { throw new System.NotImplementedException(); }
+    // Starts play.exe anew and ends this process; the mutex is let go first so the new one
+    // becomes the first instance.
+    public static void Restart() {
+        SingleInstance.Release();
+        System.Diagnostics.Process.Start(System.Reflection.Assembly.GetExecutingAssembly().Location);
+        Close();
+    }
 
     private static void OnInstallStarted(object Source) { }
     private static void OnInitialized(object Source) { }

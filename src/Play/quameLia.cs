@@ -157,87 +157,7 @@ public static partial class quameLia {
     }
 
     public static bool Initialize() {
-        string[] args = Environment.GetCommandLineArgs();
-        try {
-            if (args.Length > 1) {
-                string sArg = args[1];
-                if (sArg.StartsWith(StringTable.Get(1857400470))) {
-                    int iStartingGame = Utility.Intval(
-                        args[1].Substring(8).Replace(StringTable.Get(1857399862), "")
-                    );
-                    if ((iStartingGame > 0) &&
-                        (iStartingGame < int.MaxValue)) {
-                        StartingGame = iStartingGame;
-                    }
-                }
-                else if (sArg.StartsWith(StringTable.Get(1857400455))) {
-                    int iStartingGame = Utility.Intval(
-                        sArg.Replace(StringTable.Get(1857400455), "").Trim()
-                    );
-                    if ((iStartingGame > 0) &&
-                        (iStartingGame < int.MaxValue)) {
-                        StartingGame = iStartingGame;
-                    }
-                }
-                else if (sArg.StartsWith(StringTable.Get(1857400458))) {
-                    int iRunGame = Utility.Intval(
-                        sArg.Replace(StringTable.Get(1857400458), "").Trim()
-                    );
-                    if ((iRunGame > 0) &&
-                        (iRunGame < int.MaxValue)) {
-                        RunGame = iRunGame;
-                    }
-                }
-                else if (sArg.StartsWith(StringTable.Get(1857335327))) {
-                    string ClientVer = sArg.Replace(
-                        StringTable.Get(1857335327),
-                        ""
-                    ).Trim();
-                    if (ClientVer != Config.ClientVersion) {
-                        MessageBox.Show(
-                            Localization.Translate(
-                                StringTable.Get(1857414268),
-                                new string[] { Config.ClientVersion, ClientVer }
-                            ),
-                            Localization.Translate(StringTable.Get(1857414204), null),
-                            MessageBoxButton.OK,
-                            MessageBoxImage.Exclamation
-                        );
-                    }
-                    if (args[2] != null) {
-                        if (File.Exists(args[2])) {
-                            File.Delete(args[2]);
-                        }
-                    }
-                }
-                else if (sArg.StartsWith(StringTable.Get(1857335311))) {
-                    string cachePath = sArg.Replace(
-                        StringTable.Get(1857335311),
-                        ""
-                    ).Trim();
-                    try {
-                        if (File.Exists(cachePath)) {
-                            try {
-                                Regex reInternalID = new Regex(StringTable.Get(1857335359));
-                                AutoLogin_InternalID = Utility.Intval(
-                                    reInternalID.Match(
-                                        cachePath
-                                    ).Groups[1].ToString()
-                                );
-                            }
-                            catch (Exception) {
-                            }
-                            ;
-                        }
-                    }
-                    catch (Exception) {
-                    }
-                    ;
-                }
-            }
-        }
-        catch (Exception) {
-        }
+        ReadArguments(Environment.GetCommandLineArgs());
 
         if (!VerifyPaths()) {
             MessageBox.Show(
@@ -318,6 +238,94 @@ public static partial class quameLia {
             );
         }
         return true;
+    }
+
+    // The launch argument this process was started with (args[1]); no WPF here, so it can be tested.
+    internal static void ReadArguments(string[] args) {
+        try {
+            if (args.Length > 1) {
+                string sArg = args[1];
+                if (sArg.StartsWith(StringTable.Get(1857400470))) {
+                    int iStartingGame = Utility.Intval(
+                        args[1].Substring(8).Replace(StringTable.Get(1857399862), "")
+                    );
+                    if ((iStartingGame > 0) &&
+                        (iStartingGame < int.MaxValue)) {
+                        StartingGame = iStartingGame;
+                    }
+                }
+                else if (sArg.StartsWith(StringTable.Get(1857400455))) {
+                    int iStartingGame = Utility.Intval(
+                        sArg.Replace(StringTable.Get(1857400455), "").Trim()
+                    );
+                    if ((iStartingGame > 0) &&
+                        (iStartingGame < int.MaxValue)) {
+                        StartingGame = iStartingGame;
+                    }
+                }
+                else if (sArg.StartsWith(StringTable.Get(1857400458))) {
+                    int iRunGame = Utility.Intval(
+                        sArg.Replace(StringTable.Get(1857400458), "").Trim()
+                    );
+                    if ((iRunGame > 0) &&
+                        (iRunGame < int.MaxValue)) {
+                        RunGame = iRunGame;
+                    }
+                }
+                else if (sArg.StartsWith(StringTable.Get(1857335327))) {
+                    string ClientVer = sArg.Replace(
+                        StringTable.Get(1857335327),
+                        ""
+                    ).Trim();
+                    if (ClientVer != Config.ClientVersion) {
+                        ShowVersionWarning(ClientVer);
+                    }
+                    if (args[2] != null) {
+                        if (File.Exists(args[2])) {
+                            File.Delete(args[2]);
+                        }
+                    }
+                }
+                else if (sArg.StartsWith(StringTable.Get(1857335311))) {
+                    string cachePath = sArg.Replace(
+                        StringTable.Get(1857335311),
+                        ""
+                    ).Trim();
+                    try {
+                        if (File.Exists(cachePath)) {
+                            try {
+                                Regex reInternalID = new Regex(StringTable.Get(1857335359));
+                                AutoLogin_InternalID = Utility.Intval(
+                                    reInternalID.Match(
+                                        cachePath
+                                    ).Groups[1].ToString()
+                                );
+                            }
+                            catch (Exception) {
+                            }
+                            ;
+                        }
+                    }
+                    catch (Exception) {
+                    }
+                    ;
+                }
+            }
+        }
+        catch (Exception) {
+        }
+    }
+
+    private static void ShowVersionWarning(string ClientVer) {
+        MessageBox.Show(
+            Localization.Translate(
+                StringTable.Get(1857414268),
+                new string[] { Config.ClientVersion, ClientVer }
+            ),
+            Localization.Translate(StringTable.Get(1857414204), null),
+            MessageBoxButton.OK,
+            MessageBoxImage.Exclamation
+        );
     }
 
     public static bool VerifyBin(bool bFileUpdateBin = false) {
