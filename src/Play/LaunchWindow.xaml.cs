@@ -20,6 +20,7 @@ namespace Play
             {
                 quameLia.LaunchW = null;
                 quameLia.State = quameLia.States.READY;
+                Stopped = true;
             };
             // Begins once shown, so the window can close itself.
             Loaded += (s, e) => Begin(requestFilesFromAPI);
@@ -62,10 +63,11 @@ namespace Play
 
         private void OnUpdateEnded(object Source)
         {
-            if (Stopped)
-                Close();
-            else
+            // Aborted, paused, or the window was closed meanwhile: the game is not started.
+            if (!Stopped)
                 Start();
+            else if (IsVisible)
+                Close();
         }
 
         // Writes the game's options and ping, starts its play file and closes.
