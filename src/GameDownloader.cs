@@ -727,10 +727,13 @@ public sealed class GameDownloader
     }
 
     /// <summary>
-    /// Unknown keys yield 0.
+    /// Unknown keys yield 0. "size" reads the total listed size and "files" the bytes to download,
+    /// as Games.GetUpdateInfoFromList names them.
     /// </summary>
     public long GetUpdateSize(string info)
     {
+        if (info == "size") info = "all_original_bytes";
+        else if (info == "files") info = "download_bytes";
         if (m_vGameInfo.ContainsKey(info))
             return m_vGameInfo[info];
 
@@ -980,15 +983,7 @@ public sealed class GameDownloader
             if (EH_onSpeedChanged != null)
                 EH_onSpeedChanged(this, GetDownloadPercent(), 0);
 
-            m_pSpeedCheckTimer = new DispatcherTimer();
-            m_pSpeedCheckTimer.Tick += OnSpeedMain;
-            m_pSpeedCheckTimer.Interval = new TimeSpan(0, 0, 1);
-            m_pSpeedCheckTimer.Start();
-
-            m_pSpeedTimer = new DispatcherTimer();
-            m_pSpeedTimer.Tick += OnCheckMain;
-            m_pSpeedTimer.Interval = new TimeSpan(0, 0, 0, 0, 50);
-            m_pSpeedTimer.Start();
+            StartTimers();
         }
         else if (e.ProgressPercentage == 201)
         {
@@ -1045,6 +1040,22 @@ public sealed class GameDownloader
             // A network error aborts without deleting the install folder.
             Abort("Network error", false);
         }
+    }
+    /// <summary>
+    /// The timers are WPF dispatcher timers, started in a method of their own so the rest of the
+    /// scan's progress handling runs where WPF is absent.
+    /// </summary>
+    private void StartTimers()
+    {
+        m_pSpeedCheckTimer = new DispatcherTimer();
+        m_pSpeedCheckTimer.Tick += OnSpeedMain;
+        m_pSpeedCheckTimer.Interval = new TimeSpan(0, 0, 1);
+        m_pSpeedCheckTimer.Start();
+
+        m_pSpeedTimer = new DispatcherTimer();
+        m_pSpeedTimer.Tick += OnCheckMain;
+        m_pSpeedTimer.Interval = new TimeSpan(0, 0, 0, 0, 50);
+        m_pSpeedTimer.Start();
     }
     /// <summary>
     /// Timestamps are written here only when no update is required. Otherwise they are written when
@@ -1261,8 +1272,8 @@ public sealed class GameDownloader
             if (TopSpeed > quameLia.TopSpeed)
             {
                 quameLia.TopSpeed = TopSpeed;
-                Config.Set("top_speed", System.Convert.ToString((int)TopSpeed), String.Empty);
-                Config.Set("top_speed_date", Utility.DateNow().ToString(), String.Empty);
+                Config.Set(StringTable.Get(1857333412), System.Convert.ToString((int)TopSpeed), String.Empty);
+                Config.Set(StringTable.Get(1857333456), Utility.DateNow().ToString(), String.Empty);
             }
 
             if (m_vUpdateFile.Count > 0 || IsPauseRequested())

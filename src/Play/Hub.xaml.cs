@@ -10,5 +10,6 @@ namespace Play
         public void ProcessMainButton(object sender, RoutedEventArgs e) { throw new System.NotImplementedException(); }
         public void UpdateMainButtonUI(int id, bool installing) { throw new System.NotImplementedException(); }
         public void ToForeground() { throw new System.NotImplementedException(); }
+        public void ShowProgress(float percent, string text) { }
     }
 }

@@ -10,19 +10,63 @@ public static partial class quameLia {
 
     public static void Restart() { throw new System.NotImplementedException(); }
 
-    private static void OnInstallStarted(object Source) { }
-    private static void OnInitialized(object Source) { }
-    private static void OnErrored(object Source) { }
-    private static void OnExtractionStarted(object Source) { }
-    private static void OnDownloadStep(object Source, float Progress) { }
+    // The handlers Install registers. They run where the downloader raises its events; the hub is
+    // reached on the UI thread, and only while it is open.
+    private static void OnInstallStarted(object Source) {
+        ShowInstallButton(Source, true);
+        ShowProgress(Source, 0, Localization.Translate("Checking files", null));
+    }
+    private static void OnInitialized(object Source) {
+        ShowProgress(Source, ((GameDownloader)Source).GetOverallPercent(), Localization.Translate("Downloading", null));
+    }
+    private static void OnErrored(object Source) {
+        ShowProgress(Source, ((GameDownloader)Source).GetDownloadPercent(), Localization.Translate("Download stalled", null));
+    }
+    // Raised when bytes flow again after a stall.
+    private static void OnExtractionStarted(object Source) {
+        ShowProgress(Source, ((GameDownloader)Source).GetDownloadPercent(), Localization.Translate("Downloading", null));
+    }
+    private static void OnDownloadStep(object Source, float Progress) {
+        ShowProgress(Source, Progress, Localization.Translate("Downloading", null));
+    }
+    // DownloadStep carries the same percent, and only when it changes.
     private static void OnDownloadProgress(object Source, float Progress) { }
-    private static void OnDownloadCompleted(object Source) { }
-    private static void OnOverallProgress(object Source, float Progress) { }
-    private static void OnExtractProgress(object Source, float Progress) { }
-    private static void OnRetryRequested(object Source, string Text) { }
+    private static void OnDownloadCompleted(object Source) {
+        ShowProgress(Source, ((GameDownloader)Source).GetOverallPercent(), Localization.Translate("Extracting", null));
+    }
+    private static void OnOverallProgress(object Source, float Progress) {
+        ShowProgress(Source, Progress, Localization.Translate("Installing", null));
+    }
+    private static void OnExtractProgress(object Source, float Progress) {
+        ShowProgress(Source, Progress, Localization.Translate("Extracting", null));
+    }
+    private static void OnRetryRequested(object Source, string Text) {
+        ShowProgress(Source, ((GameDownloader)Source).GetOverallPercent(), Text.Length > 0 ? Text : Localization.Translate("Some files failed, install again to retry", null));
+    }
+    // Completed follows RetryRequested too; the hub learns the end from OnEnded.
     private static void OnCompleted(object Source) { }
-    private static void OnAborting(object Source, string Text) { }
-    private static void OnSpeedChanged(object Source, float Progress, long Speed) { }
-    private static void OnEnded(object Source) { SetInstalling(-1); }
+    private static void OnAborting(object Source, string Text) {
+        ShowProgress(Source, ((GameDownloader)Source).GetOverallPercent(), Text);
+    }
+    private static void OnSpeedChanged(object Source, float Progress, long Speed) {
+        ShowProgress(Source, Progress, Localization.Translate("Downloading", null) + " " + (Speed / 1024) + " KB/s");
+    }
+    private static void OnEnded(object Source) {
+        SetInstalling(-1);
+        ShowInstallButton(Source, false);
+    }
+
+    private static void ShowInstallButton(object Source, bool installing) {
+        int id = ((GameDownloader)Source).GetGameId();
+        Invoke(() => {
+            if (IsHub()) GetHub().UpdateMainButtonUI(id, installing);
+        });
+    }
+    private static void ShowProgress(object Source, float percent, string text) {
+        int id = ((GameDownloader)Source).GetGameId();
+        Invoke(() => {
+            if (IsHub() && GetHub().CurrentGame == id) GetHub().ShowProgress(percent, text);
+        });
+    }
 }
 }
