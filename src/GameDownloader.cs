@@ -819,8 +819,8 @@ public sealed class GameDownloader
     /// <summary>
     /// Runs on the scan worker. The ReportProgress values are message codes handled in
     /// OnCheckUpdateInfoChange, not percentages: 201 means the file list was fetched, 500 a network
-    /// error, 200 and 202 start the download, 403 means the update was refused, and 203 means
-    /// nothing is to be done.
+    /// error, 200 and 202 start the download, 403 means the update was refused or the scan was
+    /// aborted, and 203 means nothing is to be done.
     /// </summary>
     private void OnCheckUpdateInfoStart(object sender, DoWorkEventArgs e)
     {
@@ -846,11 +846,13 @@ public sealed class GameDownloader
             else
             {
                 worker.ReportProgress(500);
+                worker.ReportProgress(403);
+                return;
             }
         }
 
-        // A 500 above leads to Abort on the UI thread. That call may land before or after this
-        // check, so the scan can still go on after a network error.
+        // A 500 above leads to Abort on the UI thread, and the 403 after it then ends the scan
+        // there. An abort requested before this check ends the scan with 403 too.
         if (!IsAbortRequested())
         {
             m_vFile = Games.ListFiles(m_GameID, InstallFolder, IsInstalling(), this);
@@ -935,6 +937,8 @@ public sealed class GameDownloader
 
             worker.ReportProgress(203);
         }
+        else
+            worker.ReportProgress(403);
     }
     public void RecordFile(GameFile file)
     {

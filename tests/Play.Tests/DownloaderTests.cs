@@ -105,7 +105,7 @@ public class DownloaderTests
     }
 
     [Fact]
-    public void A_network_error_aborts_the_scan_and_keeps_the_folder()
+    public void A_network_error_aborts_the_scan_and_the_install_ends_without_marking_the_game_installed()
     {
         const int id = 4102;
         string folder = InstallSetup.Folder("neterr");
@@ -114,16 +114,19 @@ public class DownloaderTests
         {
             InstallSetup.Register(id);
             Config.Set("api_url", "http://127.0.0.1:" + TestSupport.FreePort() + "/");
-            Config.Set("game_path_" + id + "_installedpath", folder);
             var d = new GameDownloader(id);
             var ended = Ended(d);
             var aborting = new ManualResetEventSlim();
+            bool installed = false;
             d.AddAborting((s, reason) => aborting.Set());
+            d.AddInstalled(s => installed = true);
 
-            Assert.True(d.StartUpdate());
+            Assert.True(d.StartInstall(folder));
 
             Assert.True(aborting.Wait(10000) && ended.Wait(10000));
             Assert.Equal("Network error", d.GetAbortReason());
+            Assert.False(installed);
+            Assert.False(Games.IsInstalledByID(id));
             Assert.True(File.Exists(Path.Combine(folder, "play.bin")));
         }
         finally { InstallSetup.Forget(id); }
