@@ -66,22 +66,16 @@ namespace Play
 
         public void UpdateMainButtonUI(int id, bool installing)
         {
-            Dispatcher.Invoke(() =>
-            {
-                if (id != CurrentGame)
-                    return;
-                mainButton.Content = Localization.Translate(installing ? "Pause" : Games.IsInstalledByID(id) ? "Play" : "Install", null);
-            });
+            if (id != CurrentGame)
+                return;
+            mainButton.Content = Localization.Translate(installing ? "Pause" : Games.IsInstalledByID(id) ? "Play" : "Install", null);
         }
 
-        // The hub's one progress display, fed by the install handlers.
+        // The hub's one progress display, fed by the install handlers on the UI thread.
         public void ShowProgress(float percent, string text)
         {
-            Dispatcher.Invoke(() =>
-            {
-                progressBar.Value = percent;
-                progressText.Text = text;
-            });
+            progressBar.Value = percent;
+            progressText.Text = text;
         }
 
         public void ToForeground()
