@@ -17,6 +17,11 @@ namespace Play
                 quameLia.Main = null;
                 quameLia.HubInitialized = false;
             };
+            Loaded += (s, e) =>
+            {
+                Tray.RegisterTrayIcon();
+                quameLia.ResumeInstallationIfAny();
+            };
 
             foreach (KeyValuePair<int, string[]> game in Games._games)
                 gameList.Items.Add(new ListBoxItem { Content = Games.GetGameNameByID(game.Key), Tag = game.Key });
@@ -64,10 +69,21 @@ namespace Play
             UpdateMainButtonUI(CurrentGame, quameLia.GetInstalling() == CurrentGame);
         }
 
+        private void CancelButton_Click(object sender, RoutedEventArgs e)
+        {
+            quameLia.CancelInstallation();
+        }
+
+        private void LogoutButton_Click(object sender, RoutedEventArgs e)
+        {
+            quameLia.Logout();
+        }
+
         public void UpdateMainButtonUI(int id, bool installing)
         {
             if (id != CurrentGame)
                 return;
+            cancelButton.IsEnabled = installing;
             mainButton.Content = Localization.Translate(installing ? "Pause" : Games.IsInstalledByID(id) ? "Play" : "Install", null);
         }
 

@@ -3,14 +3,18 @@ namespace Play
     using System.Windows.Forms;
 
     /// <summary>
-    /// Shows an install's progress on the tray icon. Nothing in the program creates the icon yet,
-    /// so every member does nothing while there is none. Windows Forms is touched only in the small
+    /// Shows an install's progress on the tray icon, which the hub creates when it opens; every
+    /// member does nothing while there is none. Windows Forms is touched only in the small
     /// methods at the end, so the no-icon path loads no Windows Forms type.
     /// </summary>
     public static class Tray
     {
         private static object Icon;
 
+        public static void RegisterTrayIcon()
+        {
+            if (Icon == null) Icon = NewIcon();
+        }
         public static void OnInstall(int id) { OnDownloadProgress(id, 0); }
         public static void OnDownloadProgress(int id, float percent)
         {
@@ -36,6 +40,11 @@ namespace Play
             Icon = null;
         }
 
+        private static object NewIcon()
+        {
+            // The program's own icon, no text until an install reports, no menu.
+            return new NotifyIcon { Icon = System.Drawing.Icon.ExtractAssociatedIcon(Application.ExecutablePath), Visible = true };
+        }
         private static void SetText(string text)
         {
             // The tray refuses a text longer than 63 characters.

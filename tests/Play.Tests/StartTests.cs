@@ -123,6 +123,29 @@ public class HubAndLaunchTests
     }
 
     [Fact]
+    public void TheHubResumesAnUnfinishedInstallOnlyForAListedGameWithAFolder()
+    {
+        string key = StringTable.Get(1857335527);
+        try
+        {
+            Assert.False(quameLia.ResumeInstallationIfAny());
+
+            // A listed game without an install folder keeps the setting; one no longer listed drops it.
+            Register(7);
+            Config.Set(key, "7");
+            Assert.False(quameLia.ResumeInstallationIfAny());
+            Assert.True(Config.IsSet(key));
+            Config.Set(key, "9");
+            Assert.False(quameLia.ResumeInstallationIfAny());
+            Assert.False(Config.IsSet(key));
+        }
+        finally
+        {
+            Reset();
+        }
+    }
+
+    [Fact]
     public void TheHubInstallsWhereSearchGameLooksAndTheLaunchStartsThePlayFile()
     {
         try
