@@ -23,7 +23,7 @@ namespace Play
 
             if (POST != null)
             {
-                string Result = null;
+                string Result = String.Empty;
                 List<string> Req = new List<string>();
 
                 if (POST.Count > 0)
@@ -44,9 +44,6 @@ namespace Play
                             Result += "&" + Req[x];
                         }
                     }
-
-                    if (Result != null)
-                        Result = System.Uri.EscapeDataString(Result);
                 }
 
                 using (TimeoutWebClient w = new TimeoutWebClient())
@@ -109,18 +106,14 @@ namespace Play
                                         if (deserialized.ContainsKey("err"))
                                             ErrorMessage = (string)deserialized["err"];
                                     }
-                                    else
-                                    {
-                                        if (deserialized.ContainsKey("message"))
-                                            ErrorMessage = (string)deserialized["message"];
-                                    }
                                 }
                                 else if (deserialized["success"].GetType() == typeof(string))
                                 {
                                     if ((string)deserialized["success"] == "Y" || (string)deserialized["success"] == "N")
                                     {
-                                        Error = (string)deserialized["success"] == "Y";
-                                        ErrorMessage = (string)deserialized["err"];
+                                        Error = (string)deserialized["success"] == "N";
+                                        if (Error && deserialized.ContainsKey("err"))
+                                            ErrorMessage = (string)deserialized["err"];
                                     }
                                 }
                                 else
@@ -212,18 +205,14 @@ namespace Play
                         {
                             ErrorMessage = deserialized.ContainsKey("err") ? (string)deserialized["err"] : result;
                         }
-                        else
-                        {
-                            if (deserialized.ContainsKey("message"))
-                                ErrorMessage = (string)deserialized["message"];
-                        }
                     }
                     else if (deserialized["success"].GetType() == typeof(string))
                     {
                         if ((string)deserialized["success"] == "Y" || (string)deserialized["success"] == "N")
                         {
-                            Error = (string)deserialized["success"] == "Y";
-                            ErrorMessage = (string)deserialized["err"];
+                            Error = (string)deserialized["success"] == "N";
+                            if (Error)
+                                ErrorMessage = deserialized.ContainsKey("err") ? (string)deserialized["err"] : result;
                         }
                     }
                     else

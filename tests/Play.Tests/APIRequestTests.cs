@@ -46,13 +46,13 @@ public class APIRequestTests : IDisposable
         Assert.Equal(2, ((JArray)answer["files"]).Count);
     }
 
-    // The form is escaped field by field and then once more as a whole: the server unescapes once.
+    // The form is escaped field by field and read as it comes.
     [Fact]
     public void Post_WithCallback_SendsTheFormFields()
     {
         Serve((req, body) =>
         {
-            var form = HttpUtility.ParseQueryString(Uri.UnescapeDataString(body));
+            var form = HttpUtility.ParseQueryString(body);
             return Answer(JsonConvert.SerializeObject(new { success = true, method = req.HttpMethod, name = form["name"], note = form["note"] }));
         });
         var done = new TaskCompletionSource<(bool, Dictionary<string, object>)>();
@@ -80,29 +80,40 @@ public class APIRequestTests : IDisposable
     }
 
     // The update check posts without a callback and reads Success(). An answer without "success"
-    // cannot be read, so nothing is returned.
+    // cannot be read, so nothing is returned. "Y" is a success, "N" a failure.
     [Theory]
-    [InlineData(200, "{\"success\":false,\"err\":\"bad\"}", true)]
-    [InlineData(200, "{\"success\":false}", true)]
-    [InlineData(200, "{\"err\":\"bad\"}", false)]
-    [InlineData(200, "<html>down</html>", false)]
-    [InlineData(500, "{\"success\":true}", false)]
-    public void Post_WithoutCallback_ErrorAnswerIsNoSuccess(int status, string text, bool returned)
+    [InlineData(200, "{\"success\":false,\"err\":\"bad\"}", true, false)]
+    [InlineData(200, "{\"success\":false}", true, false)]
+    [InlineData(200, "{\"success\":\"N\"}", true, false)]
+    [InlineData(200, "{\"success\":\"Y\"}", true, true)]
+    [InlineData(200, "{\"err\":\"bad\"}", false, false)]
+    [InlineData(200, "<html>down</html>", false, false)]
+    [InlineData(500, "{\"success\":true}", false, false)]
+    public void Post_WithoutCallback_SuccessFollowsTheAnswer(int status, string text, bool returned, bool success)
     {
         Serve((req, body) => Answer(text, status));
         var request = new APIRequest("update");
 
         Dictionary<string, object> answer = request.Fetch(null, new Dictionary<string, string> { { "v", "1" } });
 
-        Assert.False(request.Success());
+        Assert.Equal(success, request.Success());
         Assert.Equal(returned, answer != null);
+    }
+
+    [Fact]
+    public void Post_WithoutCallback_EmptyFormIsSent()
+    {
+        Serve((req, body) => Answer("{\"success\":true,\"method\":\"" + req.HttpMethod + "\"}"));
+
+        Assert.Equal("POST", new APIRequest("update").Fetch(null, new Dictionary<string, string>())["method"]);
     }
 
     [Theory]
     [InlineData(200, "<html>down</html>", false)]
     [InlineData(500, "{\"success\":true}", false)]
     [InlineData(200, "\uFEFF\u200B{\"success\":true}", true)]
-    public void Get_WithCallback_AnswerThatIsNotJsonGivesFalse(int status, string text, bool expected)
+    [InlineData(200, "{\"success\":\"Y\"}", true)]
+    public void Get_WithCallback_GivesFalseOnlyForAnUnreadableAnswer(int status, string text, bool expected)
     {
         Serve((req, body) => Answer(text, status));
         var done = new TaskCompletionSource<(bool, Dictionary<string, object>)>();
