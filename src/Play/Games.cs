@@ -504,10 +504,9 @@ namespace Play
                         else
                         {
                             _File.SetDownload(true);
-                            // In update mode, a repeated stale path makes Add throw. The catch
-                            // below then ends the scan early and returns the files collected so
-                            // far.
-                            _Files.Add(path, _File);
+                            // In update mode too, only the first copy of a repeated path is kept.
+                            if (!_Files.ContainsKey(path))
+                                _Files.Add(path, _File);
                         }
                     }
                     else

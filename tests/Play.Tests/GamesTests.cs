@@ -71,7 +71,7 @@ public class GamesTests
         try
         {
             InstallSetup.Register(id);
-            InstallSetup.SetFiles(id, new[] { InstallSetup.Entry("a.txt", T, 2), InstallSetup.Entry("x.ini", T, 4) });
+            InstallSetup.SetFiles(id, new[] { InstallSetup.Entry("a.txt", T, 2), InstallSetup.Entry("x.ini", T, 4), InstallSetup.Entry("z.txt", T, 2) });
             ((dynamic)quameLia.Data["GameFiles"])[id.ToString()]["fpspatch"] =
                 Newtonsoft.Json.Linq.JArray.FromObject(new[] { InstallSetup.Entry("client/GHFFH/x.ini", T, 6) });
             Config.Default[PatchSetting] = "1";
@@ -79,8 +79,10 @@ public class GamesTests
             var paths = Games.GetUpdateFilesByID(id).Select(f => (string)f["path"]);
             var files = Games.ListFiles(id, folder, true);
 
-            Assert.Equal(new[] { "client/GHFFH/x.ini", "a.txt", "client/GHFFH/x.ini" }, paths);
-            Assert.Equal(new[] { "client/GHFFH/x.ini", "a.txt" }, files.Keys);
+            Assert.Equal(new[] { "client/GHFFH/x.ini", "a.txt", "client/GHFFH/x.ini", "z.txt" }, paths);
+            Assert.Equal(new[] { "client/GHFFH/x.ini", "a.txt", "z.txt" }, files.Keys);
+            // An update lists the stale patched path once and goes on to the files after it.
+            Assert.Equal(new[] { "client/GHFFH/x.ini", "a.txt", "z.txt" }, Games.ListFiles(id, folder, false).Keys);
         }
         finally
         {
