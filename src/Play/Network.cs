@@ -62,7 +62,7 @@ namespace Play
 			try
 			{
 				Ping pingSender = new Ping();
-				PingReply reply = pingSender.Send(b, 2);
+				PingReply reply = pingSender.Send(b, 2000);
 				if (reply.Status == IPStatus.Success)
 				{
 					return (int)reply.RoundtripTime;
