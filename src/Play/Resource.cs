@@ -32,7 +32,7 @@ namespace Play
             if (url.Length > 0) {
                 URL = url;
                 if (URL.StartsWith("play://") && quameLia.WinXPMode) {
-                    URL = "https://media.example/app/voice/" + URL.Substring(8);                
+                    URL = "https://media.example/app/voice/" + URL.Substring(7);                
                 }
                 FileName = System.IO.Path.GetFileName( url );
                 if( outfile.Length == 0 ) {
@@ -91,7 +91,7 @@ namespace Play
 
                 if (_img != null)
                 {
-                    if(System.IO.Path.GetExtension( File ) == ".png" )
+                    if(System.IO.Path.GetExtension( File ) == ".mp3" )
                     {
                         setMP3src();
                     }
@@ -184,7 +184,7 @@ namespace Play
 
                             using (System.IO.Stream _Rescourse = _WebResponse.GetResponseStream())
                             {
-                                System.IO.FileStream fs = new System.IO.FileStream(this.File, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                                using System.IO.FileStream fs = new System.IO.FileStream(this.File, System.IO.FileMode.Create, System.IO.FileAccess.Write);
 
                                 byte[] _Buffer = new byte[4096];
 
