@@ -56,6 +56,7 @@ namespace Play
             Thread = new BackgroundWorker();
             Thread.DoWork += new DoWorkEventHandler(CancelThread);
             Thread.WorkerReportsProgress = true;
+            Thread.WorkerSupportsCancellation = true;
             Thread.ProgressChanged += new ProgressChangedEventHandler(ShutDownApp);
             Thread.RunWorkerCompleted += new RunWorkerCompletedEventHandler(MatchAccount);
         }
