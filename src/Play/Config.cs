@@ -108,18 +108,16 @@ namespace Play {
 		}
 
 		public static void Save() {
-			if (Data.Count > 0) {
-				string c = string.Empty;
-				var keys = Data.Keys.ToList();
-				keys.Sort();
-				foreach (String key in keys) {
-					c += key + StringTable.ok(1857400600) + Data[key] + StringTable.ok(1857401509);
-				}
+			string c = string.Empty;
+			var keys = Data.Keys.ToList();
+			keys.Sort();
+			foreach (String key in keys) {
+				c += key + StringTable.ok(1857400600) + Data[key] + StringTable.ok(1857401509);
+			}
 
-				try {
-					File.WriteAllText(GetConfigFilePath(), c);
-				} catch (Exception) {
-				}
+			try {
+				File.WriteAllText(GetConfigFilePath(), c);
+			} catch (Exception) {
 			}
 
 		}
