@@ -124,11 +124,12 @@ namespace App
         }
 
         /// <summary>
-        /// Runs on every way of closing (timeout, right-click and clicks), so the panel registry is
-        /// always cleared by window Name.
+        /// Runs on every way of closing (timeout, right-click and clicks), so the timer is stopped
+        /// and the panel registry is always cleared by window Name.
         /// </summary>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
+            this.timer.Stop();
             if (WindowManager.Panels.ContainsKey(base.Name))
             {
                 WindowManager.Panels.Remove(base.Name);
