@@ -34,10 +34,10 @@ public class LoginTests
         });
     }
 
-    // APIRequest escapes each pair and then the whole form.
+    // APIRequest escapes each key and value.
     private static Dictionary<string, string> Form(string body)
     {
-        return Uri.UnescapeDataString(body).Split('&').Select(p => p.Split('='))
+        return body.Split('&').Select(p => p.Split('='))
             .ToDictionary(p => p[0], p => Uri.UnescapeDataString(p[1]));
     }
 
