@@ -1106,12 +1106,12 @@ public sealed class GameDownloader
                     {
                         doneCount++;
                         failCount = 0;
-                        m_vDoneFile.Add(file);
+                        lock (m_vDoneFile) m_vDoneFile.Add(file);
                     }
                     else
                     {
                         failCount++;
-                        m_vUpdateFile.Add(file);
+                        lock (m_vUpdateFile) m_vUpdateFile.Add(file);
                     }
 
                     if (IsAbortRequested())
@@ -1181,11 +1181,12 @@ public sealed class GameDownloader
         ExtractWorker.RunWorkerAsync();
     }
     /// <summary>
-    /// Drains m_vDoneFile while the download worker may still be appending to it. Each pass walks
-    /// backwards so RemoveAt(i) never shifts an index that has not been visited yet. An entry whose
-    /// processing throws is not removed, so it is tried again on the next pass and counted again in
-    /// handledCount. The loop ends on abort, or once handledCount has reached m_nDownloadedCount
-    /// and the downloader has set Stage 3. Otherwise it sleeps 500 ms and rescans.
+    /// Drains m_vDoneFile while the download worker may still be appending to it, both under a lock
+    /// on the list. Each pass walks backwards so RemoveAt(i) never shifts an index that has not been
+    /// visited yet. An entry whose processing throws is not removed, so it is tried again on the
+    /// next pass and counted again in handledCount. The loop ends on abort, or once handledCount
+    /// has reached m_nDownloadedCount and the downloader has set Stage 3. Otherwise it sleeps 500 ms
+    /// and rescans.
     /// </summary>
     private void ExtractUpdateStart(object sender, DoWorkEventArgs e)
     {
@@ -1198,11 +1199,12 @@ public sealed class GameDownloader
             {
                 try
                 {
-                    GameFile file = m_vDoneFile[i];
+                    GameFile file;
+                    lock (m_vDoneFile) file = m_vDoneFile[i];
                     handledCount++;
                     if (!file.Extract())
                     {
-                        m_vUpdateFile.Add(file);
+                        lock (m_vUpdateFile) m_vUpdateFile.Add(file);
                     }
                     else
                     {
@@ -1215,7 +1217,7 @@ public sealed class GameDownloader
                         SetFileTimestamp(file.GetName(), file.GetDate());
                         worker.ReportProgress(200);
                     }
-                    m_vDoneFile.RemoveAt(i);
+                    lock (m_vDoneFile) m_vDoneFile.RemoveAt(i);
                 }
                 catch (Exception)
                 {
@@ -1229,9 +1231,9 @@ public sealed class GameDownloader
                 break;
 
             // Stage 3 is set only after DownloadUpdateStart has finished and published
-            // m_nDownloadedCount. Checking it prevents leaving early while downloads are still
-            // arriving.
-            if (handledCount >= m_nDownloadedCount && Stage == 3)
+            // m_nDownloadedCount. Checking it first prevents leaving early while downloads are
+            // still arriving.
+            if (Stage == 3 && handledCount >= m_nDownloadedCount)
             {
                 worker.ReportProgress(202);
                 break;
