@@ -1183,10 +1183,10 @@ public sealed class GameDownloader
     /// <summary>
     /// Drains m_vDoneFile while the download worker may still be appending to it, both under a lock
     /// on the list. Each pass walks backwards so RemoveAt(i) never shifts an index that has not been
-    /// visited yet. An entry whose processing throws is not removed, so it is tried again on the
-    /// next pass and counted again in handledCount. The loop ends on abort, or once handledCount
-    /// has reached m_nDownloadedCount and the downloader has set Stage 3. Otherwise it sleeps 500 ms
-    /// and rescans.
+    /// visited yet. An entry whose processing throws counts as a failed extract: it is removed and
+    /// goes to m_vUpdateFile, so it is counted once in handledCount. The loop ends on abort, or once
+    /// handledCount has reached m_nDownloadedCount and the downloader has set Stage 3. Otherwise it
+    /// sleeps 500 ms and rescans.
     /// </summary>
     private void ExtractUpdateStart(object sender, DoWorkEventArgs e)
     {
@@ -1221,6 +1221,9 @@ public sealed class GameDownloader
                 }
                 catch (Exception)
                 {
+                    GameFile file;
+                    lock (m_vDoneFile) { file = m_vDoneFile[i]; m_vDoneFile.RemoveAt(i); }
+                    lock (m_vUpdateFile) m_vUpdateFile.Add(file);
                 }
 
                 if (IsAbortRequested())
