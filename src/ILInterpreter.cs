@@ -820,7 +820,7 @@ sealed partial class ILInterpreter {
 					var first = left;
 					Int32Value converted = new Int32Value();
 					converted.atn(Convert.ToInt32(right.GetBoxed()));
-					return qs(first, converted, checkOverflow, unsigned);
+					return Multiply(first, converted, checkOverflow, unsigned);
 				}
 			}
 		}
