@@ -935,6 +935,7 @@ public sealed class GameDownloader
                 return;
             }
 
+            m_vGameInfo = Games.GetUpdateInfoFromList(m_vFile);
             worker.ReportProgress(203);
         }
         else
@@ -1307,7 +1308,7 @@ public sealed class GameDownloader
                 if (PendingBytes > 0)
                 {
                     Games.SetLastUpdatedTimeToNow(m_GameID);
-                    Config.Set("updated_" + m_GameID + "_game", "unix_timestamp", String.Empty);
+                    Config.Set("updated_" + m_GameID + "_game", Utility.DateNow().ToString(), String.Empty);
                 }
 
                 if (IsInstalling())
