@@ -23,9 +23,8 @@ public static class HashUtil
     public static string Md5Hex(string input)
     {
         System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create();
-        // Encoding is ASCII, so non-ASCII characters become '?' before hashing. The result differs
-        // from MD5 over UTF-8 bytes.
-        byte[] bytes = System.Text.Encoding.ASCII.GetBytes(input);
+        // The input is encoded as UTF-8, as in Sha256Hex.
+        byte[] bytes = System.Text.Encoding.UTF8.GetBytes(input);
         byte[] hash = md5.ComputeHash(bytes);
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
         for (int i = 0; i < hash.Length; i++)
