@@ -935,6 +935,7 @@ public sealed class GameDownloader
                 return;
             }
 
+            m_vGameInfo = Games.GetUpdateInfoFromList(m_vFile);
             worker.ReportProgress(203);
         }
         else
@@ -1106,12 +1107,12 @@ public sealed class GameDownloader
                     {
                         doneCount++;
                         failCount = 0;
-                        m_vDoneFile.Add(file);
+                        lock (m_vDoneFile) m_vDoneFile.Add(file);
                     }
                     else
                     {
                         failCount++;
-                        m_vUpdateFile.Add(file);
+                        lock (m_vUpdateFile) m_vUpdateFile.Add(file);
                     }
 
                     if (IsAbortRequested())
@@ -1181,11 +1182,12 @@ public sealed class GameDownloader
         ExtractWorker.RunWorkerAsync();
     }
     /// <summary>
-    /// Drains m_vDoneFile while the download worker may still be appending to it. Each pass walks
-    /// backwards so RemoveAt(i) never shifts an index that has not been visited yet. An entry whose
-    /// processing throws is not removed, so it is tried again on the next pass and counted again in
-    /// handledCount. The loop ends on abort, or once handledCount has reached m_nDownloadedCount
-    /// and the downloader has set Stage 3. Otherwise it sleeps 500 ms and rescans.
+    /// Drains m_vDoneFile while the download worker may still be appending to it, both under a lock
+    /// on the list. Each pass walks backwards so RemoveAt(i) never shifts an index that has not been
+    /// visited yet. An entry whose processing throws counts as a failed extract: it is removed and
+    /// goes to m_vUpdateFile, so it is counted once in handledCount. The loop ends on abort, or once
+    /// handledCount has reached m_nDownloadedCount and the downloader has set Stage 3. Otherwise it
+    /// sleeps 500 ms and rescans.
     /// </summary>
     private void ExtractUpdateStart(object sender, DoWorkEventArgs e)
     {
@@ -1198,11 +1200,12 @@ public sealed class GameDownloader
             {
                 try
                 {
-                    GameFile file = m_vDoneFile[i];
+                    GameFile file;
+                    lock (m_vDoneFile) file = m_vDoneFile[i];
                     handledCount++;
                     if (!file.Extract())
                     {
-                        m_vUpdateFile.Add(file);
+                        lock (m_vUpdateFile) m_vUpdateFile.Add(file);
                     }
                     else
                     {
@@ -1215,10 +1218,13 @@ public sealed class GameDownloader
                         SetFileTimestamp(file.GetName(), file.GetDate());
                         worker.ReportProgress(200);
                     }
-                    m_vDoneFile.RemoveAt(i);
+                    lock (m_vDoneFile) m_vDoneFile.RemoveAt(i);
                 }
                 catch (Exception)
                 {
+                    GameFile file;
+                    lock (m_vDoneFile) { file = m_vDoneFile[i]; m_vDoneFile.RemoveAt(i); }
+                    lock (m_vUpdateFile) m_vUpdateFile.Add(file);
                 }
 
                 if (IsAbortRequested())
@@ -1229,9 +1235,9 @@ public sealed class GameDownloader
                 break;
 
             // Stage 3 is set only after DownloadUpdateStart has finished and published
-            // m_nDownloadedCount. Checking it prevents leaving early while downloads are still
-            // arriving.
-            if (handledCount >= m_nDownloadedCount && Stage == 3)
+            // m_nDownloadedCount. Checking it first prevents leaving early while downloads are
+            // still arriving.
+            if (Stage == 3 && handledCount >= m_nDownloadedCount)
             {
                 worker.ReportProgress(202);
                 break;
@@ -1302,7 +1308,7 @@ public sealed class GameDownloader
                 if (PendingBytes > 0)
                 {
                     Games.SetLastUpdatedTimeToNow(m_GameID);
-                    Config.Set("updated_" + m_GameID + "_game", "unix_timestamp", String.Empty);
+                    Config.Set("updated_" + m_GameID + "_game", Utility.DateNow().ToString(), String.Empty);
                 }
 
                 if (IsInstalling())
