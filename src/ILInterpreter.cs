@@ -20,18 +20,18 @@ sealed partial class ILInterpreter {
 		{
 			if (right.GetKind() == 14)
 			{
-				int value = ((Int32Value) left).atn();
-				int shift = ((Int32Value) right).atn();
+				int value = ((Int32Value) left).Number();
+				int shift = ((Int32Value) right).Number();
 				// C# masks the count to its low 5 bits, so 1 << 33 yields 2, not 0.
 				int result = value << shift;
 				Int32Value item = new Int32Value();
-				item.atn(result);
+				item.Number(result);
 				return item;
 			}
 			if (right.GetKind() == 8)
 			{
 				Int32Value converted = new Int32Value();
-				converted.atn(Convert.ToInt32(right.GetBoxed()));
+				converted.Number(Convert.ToInt32(right.GetBoxed()));
 				return ShiftLeft(left, converted);
 			}
 		}
@@ -40,7 +40,7 @@ sealed partial class ILInterpreter {
 			if (right.GetKind() == 14)
 			{
 				long value = ((Int64Value) left).jk();
-				int shift = ((Int32Value) right).atn();
+				int shift = ((Int32Value) right).Number();
 				// For long the count is masked to its low 6 bits.
 				long result = value << shift;
 				Int64Value item = new Int64Value();
@@ -50,7 +50,7 @@ sealed partial class ILInterpreter {
 			if (right.GetKind() == 8)
 			{
 				Int32Value converted = new Int32Value();
-				converted.atn(Convert.ToInt32(right.GetBoxed()));
+				converted.Number(Convert.ToInt32(right.GetBoxed()));
 				return ShiftLeft(left, converted);
 			}
 		}
@@ -68,7 +68,7 @@ sealed partial class ILInterpreter {
 			else
 			{
 				Int32Value narrow = new Int32Value();
-				narrow.atn(Convert.ToInt32(left.GetBoxed()));
+				narrow.Number(Convert.ToInt32(left.GetBoxed()));
 				return ShiftLeft(narrow, right);
 			}
 		}
@@ -101,14 +101,14 @@ sealed partial class ILInterpreter {
 		right = cav();
 		left = cav();
 		Int32Value result = new Int32Value();
-		result.atn(IsLessThan(left, right) ? 1 : 0);
+		result.Number(IsLessThan(left, right) ? 1 : 0);
 		ry(result);
 	}
 
 	void OpLoadEight (StackItem operand)
 	{
 		Int32Value value = new Int32Value();
-		value.atn(8);
+		value.Number(8);
 		ry(value);
 	}
 
@@ -137,7 +137,7 @@ sealed partial class ILInterpreter {
 	{
 		Int32Value token = (Int32Value) operand;
 		MethodBase method;
-		method = cbe(token.atn());
+		method = cbe(token.Number());
 		int index;
 		Type current;
 		Type declaringType;
@@ -187,7 +187,7 @@ sealed partial class ILInterpreter {
 
 	void OpCastClass (StackItem operand)
 	{
-		int token = ((Int32Value) operand).atn();
+		int token = ((Int32Value) operand).Number();
 		Type targetType = qs(token, true);
 		StackItem value = cav();
 		if (qs(value, targetType))
@@ -211,7 +211,7 @@ sealed partial class ILInterpreter {
 	void OpCall (StackItem operand)
 	{
 		Int32Value token = (Int32Value) operand;
-		MethodBase method = cbe(token.atn());
+		MethodBase method = cbe(token.Number());
 		qs(method, false);
 	}
 
@@ -391,7 +391,7 @@ sealed partial class ILInterpreter {
 
 	void OpLoadToken (StackItem operand)
 	{
-		int token = ((Int32Value) operand).atn();
+		int token = ((Int32Value) operand).Number();
 		FieldItem item = qs(token);
 		object handle;
 		if (item.jc() == 0)
@@ -440,7 +440,7 @@ sealed partial class ILInterpreter {
 		switch (value.GetKind())
 		{
 			case 14:
-				result = checked ((sbyte) ((uint) ((Int32Value) value).atn()));
+				result = checked ((sbyte) ((uint) ((Int32Value) value).Number()));
 				break;
 			case 16:
 				result = checked ((sbyte) ((ulong) ((Int64Value) value).jk()));
@@ -455,14 +455,14 @@ sealed partial class ILInterpreter {
 				throw new InvalidOperationException();
 		}
 		Int32Value item = new Int32Value();
-		item.atn(result);
+		item.Number(result);
 		ry(item);
 	}
 
 	void OpLoadFive (StackItem operand)
 	{
 		Int32Value value = new Int32Value();
-		value.atn(5);
+		value.Number(5);
 		ry(value);
 	}
 
@@ -629,10 +629,10 @@ sealed partial class ILInterpreter {
 				if (right.GetKind() == 8)
 				{
 					var converted = new Int32Value();
-					converted.atn(Convert.ToInt32(((EnumValue) right).Value3()));
+					converted.Number(Convert.ToInt32(((EnumValue) right).Value3()));
 					return IsLessThan(left, converted);
 				}
-				result = (((Int32Value) left).atn() < ((Int32Value) right).atn());
+				result = (((Int32Value) left).Number() < ((Int32Value) right).Number());
 				break;
 			case 16:
 				if (right.GetKind() == 8)
@@ -644,7 +644,7 @@ sealed partial class ILInterpreter {
 				if (right.GetKind() == 14)
 				{
 					var widened = new Int64Value();
-					widened.jk((((Int32Value) right).atn()));
+					widened.jk((((Int32Value) right).Number()));
 					return IsLessThan(left, widened);
 				}
 				result = (((Int64Value) left).jk() < ((Int64Value) right).jk());
@@ -673,7 +673,7 @@ sealed partial class ILInterpreter {
 	/// </summary>
 	void OpInvokeToken (StackItem operand)
 	{
-		int token = ((Int32Value) operand).atn();
+		int token = ((Int32Value) operand).Number();
 		bool isMethod = (token & (1 << 31)) != 0;
 		bool flag = (token & (1 << 30)) != 0;
 		token &= ~((1 << 31) + (1 << 30));
@@ -700,7 +700,7 @@ sealed partial class ILInterpreter {
 		switch (value.GetKind())
 		{
 			case 14:
-				pointer = new IntPtr(checked ((long) (uint) ((Int32Value) value).atn()));
+				pointer = new IntPtr(checked ((long) (uint) ((Int32Value) value).Number()));
 				break;
 			case 16:
 				pointer = new IntPtr(checked ((long) (ulong) ((Int64Value) value).jk()));
@@ -715,7 +715,7 @@ sealed partial class ILInterpreter {
 				throw new InvalidOperationException();
 		}
 		IntPtrValue item = new IntPtrValue();
-		item.atq(pointer);
+		item.Pointer(pointer);
 		ry(item);
 	}
 
@@ -740,21 +740,21 @@ sealed partial class ILInterpreter {
 					// In unsigned mode the bits are reinterpreted, so checked overflow is tested
 					// against the uint range. For example, 65536 * 65536 overflows, while
 					// unchecked it gives 0.
-					uint first = ((uint) ((Int32Value) left).atn());
-					uint second = ((uint) ((Int32Value) right).atn());
+					uint first = ((uint) ((Int32Value) left).Number());
+					uint second = ((uint) ((Int32Value) right).Number());
 					uint product;
 					if (checkOverflow)
 						product = checked (first * second);
 					else
 						product = first * second;
 					Int32Value item = new Int32Value();
-					item.atn((int) product);
+					item.Number((int) product);
 					return item;
 				}
 				else
 				{
-					int first = ((Int32Value) left).atn();
-					int second = ((Int32Value) right).atn();
+					int first = ((Int32Value) left).Number();
+					int second = ((Int32Value) right).Number();
 					int product;
 					if (checkOverflow)
 					{
@@ -763,14 +763,14 @@ sealed partial class ILInterpreter {
 					else
 						product = first * second;
 					Int32Value item = new Int32Value();
-					item.atn(product);
+					item.Number(product);
 					return item;
 				}
 			}
 			if (right.GetKind() == 16)
 			{
 				Int64Value widened = new Int64Value();
-				widened.jk((((Int32Value) left).atn()));
+				widened.jk((((Int32Value) left).Number()));
 				return qs(widened, right, checkOverflow, unsigned);
 			}
 			if (right.GetKind() == 8)
@@ -779,7 +779,7 @@ sealed partial class ILInterpreter {
 				if (underlying == typeof (long) || underlying == typeof (ulong))
 				{
 					Int64Value widened = new Int64Value();
-					widened.jk((((Int32Value) left).atn()));
+					widened.jk((((Int32Value) left).Number()));
 					Int64Value converted = new Int64Value();
 					converted.jk(Convert.ToInt64(right.GetBoxed()));
 					return qs(widened, converted, checkOverflow, unsigned);
@@ -787,7 +787,7 @@ sealed partial class ILInterpreter {
 				else
 				{
 					Int32Value converted = new Int32Value();
-					converted.atn(Convert.ToInt32(right.GetBoxed()));
+					converted.Number(Convert.ToInt32(right.GetBoxed()));
 					return Multiply(left, converted, checkOverflow, unsigned);
 				}
 			}
@@ -802,7 +802,7 @@ sealed partial class ILInterpreter {
 			{
 				var first = left;
 				Int64Value widened = new Int64Value();
-				widened.jk((((Int32Value) right).atn()));
+				widened.jk((((Int32Value) right).Number()));
 				return qs(first, widened, checkOverflow, unsigned);
 			}
 			if (right.GetKind() == 8)
@@ -819,7 +819,7 @@ sealed partial class ILInterpreter {
 				{
 					var first = left;
 					Int32Value converted = new Int32Value();
-					converted.atn(Convert.ToInt32(right.GetBoxed()));
+					converted.Number(Convert.ToInt32(right.GetBoxed()));
 					return Multiply(first, converted, checkOverflow, unsigned);
 				}
 			}
@@ -842,7 +842,7 @@ sealed partial class ILInterpreter {
 			else
 			{
 				Int32Value narrow = new Int32Value();
-				narrow.atn(Convert.ToInt32(left.GetBoxed()));
+				narrow.Number(Convert.ToInt32(left.GetBoxed()));
 				return Multiply(narrow, right, checkOverflow, unsigned);
 			}
 		}
@@ -938,13 +938,13 @@ sealed partial class ILInterpreter {
 		switch (value.GetKind())
 		{
 			case 14:
-				isTrue = ((Int32Value) value).atn() != 0;
+				isTrue = ((Int32Value) value).Number() != 0;
 				break;
 			case 16:
 				isTrue = ((Int64Value) value).jk() != 0;
 				break;
 			case 23:
-				isTrue = ((IntPtrValue) value).atq() != IntPtr.Zero;
+				isTrue = ((IntPtrValue) value).Pointer() != IntPtr.Zero;
 				break;
 			case 6:
 				isTrue = ((UIntPtrValue) value).jn() != UIntPtr.Zero;
@@ -980,9 +980,9 @@ sealed partial class ILInterpreter {
 		{
 			case 14:
 				if (checkOverflow)
-					result = checked ((sbyte) ((Int32Value) value).atn());
+					result = checked ((sbyte) ((Int32Value) value).Number());
 				else
-					result = (sbyte) ((Int32Value) value).atn();
+					result = (sbyte) ((Int32Value) value).Number();
 				break;
 			case 16:
 				if (checkOverflow)
@@ -1007,7 +1007,7 @@ sealed partial class ILInterpreter {
 		}
 
 		Int32Value item = new Int32Value();
-		item.atn((int) result);
+		item.Number((int) result);
 		ry(item);
 	}
 
@@ -1017,7 +1017,7 @@ sealed partial class ILInterpreter {
 		right = cav();
 		left = cav();
 		Int32Value result = new Int32Value();
-		result.atn(IsGreaterUnordered(left, right) ? 1 : 0);
+		result.Number(IsGreaterUnordered(left, right) ? 1 : 0);
 		ry(result);
 	}
 
@@ -1037,7 +1037,7 @@ sealed partial class ILInterpreter {
 	{
 		Int32Value token = (Int32Value) operand;
 		MethodBase method;
-		method = cbe(token.atn());
+		method = cbe(token.Number());
 		if (pz != null)
 		{
 			var parameters = method.GetParameters();
@@ -1059,7 +1059,7 @@ sealed partial class ILInterpreter {
 	{
 		System.Array array = (System.Array) cav().GetBoxed();
 		Int32Value length = new Int32Value();
-		length.atn(array.Length);
+		length.Number(array.Length);
 		ry(length);
 	}
 
@@ -1085,7 +1085,7 @@ sealed partial class ILInterpreter {
 		switch (kind)
 		{
 			case 14:
-				result = ((uint) ((Int32Value) left).atn()) > ((uint) ((Int32Value) right).atn());
+				result = ((uint) ((Int32Value) left).Number()) > ((uint) ((Int32Value) right).Number());
 				break;
 			case 16:
 				result = ((ulong) ((Int64Value) left).jk()) > ((ulong) ((Int64Value) right).jk());
@@ -1098,11 +1098,11 @@ sealed partial class ILInterpreter {
 			case 23:
 				if (right.GetKind() == 21 && right.GetBoxed() == null)
 				{
-					result = ((IntPtrValue) left).atq() != System.IntPtr.Zero;
+					result = ((IntPtrValue) left).Pointer() != System.IntPtr.Zero;
 				}
 				else
 				{
-					result = ((System.IntPtr) ((IntPtrValue) left).atq()) != ((IntPtrValue) right).atq();
+					result = ((System.IntPtr) ((IntPtrValue) left).Pointer()) != ((IntPtrValue) right).Pointer();
 				}
 				break;
 			case 6:
@@ -1122,7 +1122,7 @@ sealed partial class ILInterpreter {
 				if (right.GetKind() == 21 && right.GetBoxed() == null)
 					result = true;
 				else
-					result = ((ObjectRefValue) left).atz() != ((ObjectRefValue) right).atz();
+					result = ((ObjectRefValue) left).Value() != ((ObjectRefValue) right).Value();
 				break;
 			case 8:
 				long leftValue;
@@ -1130,7 +1130,7 @@ sealed partial class ILInterpreter {
 				long rightValue;
 				if (right.GetKind() == 14)
 				{
-					rightValue = ((Int32Value) right).atn();
+					rightValue = ((Int32Value) right).Number();
 				}
 				else
 				{
@@ -1149,7 +1149,7 @@ sealed partial class ILInterpreter {
 	void OpLoadMinusOne (StackItem operand)
 	{
 		Int32Value value = new Int32Value();
-		value.atn(-1);
+		value.Number(-1);
 		ry(value);
 	}
 
@@ -1236,7 +1236,7 @@ sealed partial class ILInterpreter {
 			case 6:
 			case 11:
 				Int32Value int32 = new Int32Value();
-				int32.atn(reader.ajx());
+				int32.Number(reader.ajx());
 				return int32;
 			case 2:
 				Int64Value int64 = new Int64Value();
@@ -1270,7 +1270,7 @@ sealed partial class ILInterpreter {
 				for (var index = 0; index < count; ++index)
 				{
 					Int32Value target = new Int32Value();
-					target.atn(reader.ajx());
+					target.Number(reader.ajx());
 					targets[index] = target;
 				}
 				ArrayValue table = new ArrayValue();
