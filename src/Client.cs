@@ -4,51 +4,49 @@ using WebSocketSharp;
 
 internal sealed class Client
 {
-    private WebSocket wsc;
-    private bool wsco;
-    private Action wscoc;
+    private WebSocket socket;
+    private bool opened;
+    private Action connectFailed;
 
-    private System.Timers.Timer wsct = new System.Timers.Timer();
+    private System.Timers.Timer connectTimer = new System.Timers.Timer();
 
     /// <summary>
     /// Connecting starts immediately and does not block. Callbacks are attached before ConnectAsync
     /// so that early events are not missed.
     /// </summary>
-    public Client(string ip, int port, string origin, EventHandler<MessageEventArgs> oncoc = null, Action onco = null, EventHandler<ErrorEventArgs> onerr = null)
+    public Client(string ip, int port, string origin, EventHandler<MessageEventArgs> onMessage = null, Action onConnectFailed = null, EventHandler<ErrorEventArgs> onError = null)
     {
-        var wsurl = String.Concat(StringTable.Get(1857337054), ip, StringTable.Get(1857400112), port.ToString());
+        var url = String.Concat(StringTable.Get(1857337054), ip, StringTable.Get(1857400112), port.ToString());
 
-        var ws = new WebSocket(wsurl, new string[0]) { Origin = StringTable.Get(1857399926) + origin };
-        wsc = ws;
+        socket = new WebSocket(url, new string[0]) { Origin = StringTable.Get(1857399926) + origin };
 
-        if (onerr != null)
-            ws.OnError += onerr;
+        if (onError != null)
+            socket.OnError += onError;
 
-        if (oncoc != null)
-            ws.OnMessage += oncoc;
+        if (onMessage != null)
+            socket.OnMessage += onMessage;
 
 
-        if (onco != null)
+        if (onConnectFailed != null)
         {
-            // The open handler is attached only when onco is given. Without it, wsco stays false,
-            // but the timeout then has nothing to call.
-            ws.OnOpen += WebSocketOpened;
-            wscoc = onco;
+            // The open handler is attached only when onConnectFailed is given. Without it, opened
+            // stays false, but the timeout then has nothing to call.
+            socket.OnOpen += WebSocketOpened;
+            connectFailed = onConnectFailed;
         }
 
-        ws.ConnectAsync();
+        socket.ConnectAsync();
 
-        var timer = wsct;
-        timer.Elapsed += ConnectTimeoutElapsed;
-        // After 2.5 seconds the timer fires once. If no open has been seen by then, onco is
-        // invoked. It runs on a timer thread, not the UI thread.
-        timer.Interval = 2500;
-        timer.Start();
+        connectTimer.Elapsed += ConnectTimeoutElapsed;
+        // After 2.5 seconds the timer fires once. If no open has been seen by then, onConnectFailed
+        // is invoked. It runs on a timer thread, not the UI thread.
+        connectTimer.Interval = 2500;
+        connectTimer.Start();
     }
 
     public void WebSocketOpened(object sender, EventArgs e)
     {
-            wsco = true;
+            opened = true;
     }
 
     /// <summary>
@@ -56,14 +54,14 @@ internal sealed class Client
     /// </summary>
     public void Close()
     {
-        wsct.Stop();
-        wsc.CloseAsync();
+        connectTimer.Stop();
+        socket.CloseAsync();
     }
 
     private void ConnectTimeoutElapsed(object sender, System.Timers.ElapsedEventArgs e)
     {
         // Stopping first makes the timer fire only once.
-        wsct.Stop();
-        if (!wsco && wscoc != null) wscoc();
+        connectTimer.Stop();
+        if (!opened && connectFailed != null) connectFailed();
     }
 }
