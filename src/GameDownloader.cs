@@ -47,7 +47,7 @@ public sealed class GameDownloader
     private GameEventHandler EH_onCompleted;
     private SpeedEventHandler EH_onSpeedChanged;
     private GameEventHandler EH_onErrored;
-    private GameEventHandler EH_onExtractionStarted;
+    private GameEventHandler EH_onDownloadResumed;
     private TextEventHandler EH_onRetryRequested;
     private TextEventHandler EH_onPaused;
     private GameEventHandler EH_onEnded;
@@ -59,10 +59,10 @@ public sealed class GameDownloader
     private Dictionary<string, GameFile> m_vFile = new Dictionary<string, GameFile>();
     private List<GameFile> m_vDoneFile = new List<GameFile>();
     private List<GameFile> m_vUpdateFile = new List<GameFile>();
-    private int m_LastMessage;
+    private int m_LastPercent;
     public float BytesCompleted;
     public float BytesTransferred;
-    private float m_nSpeedMES;
+    private float m_nLastSpeed;
     private Dictionary<string, long> m_vGameInfo = new Dictionary<string, long>();
     private int m_nDownloadedCount;
     public float PendingBytes;
@@ -71,8 +71,8 @@ public sealed class GameDownloader
     private string m_strAbortMessage = String.Empty;
     private string m_strPauseMessage = String.Empty;
 
-    private DispatcherTimer m_pSpeedCheckTimer;
     private DispatcherTimer m_pSpeedTimer;
+    private DispatcherTimer m_pProgressTimer;
 
     private float m_nOldLoadSize;
     private int m_nSpeedSec;
@@ -600,27 +600,27 @@ public sealed class GameDownloader
         }
         while (pCurrentHandler != pOldHandler);
     }
-    public void AddExtractionStarted(GameEventHandler pHandler)
+    public void AddDownloadResumed(GameEventHandler pHandler)
     {
         GameEventHandler pOldHandler;
-        GameEventHandler pCurrentHandler = EH_onExtractionStarted;
+        GameEventHandler pCurrentHandler = EH_onDownloadResumed;
         do
         {
             pOldHandler = pCurrentHandler;
             GameEventHandler pNewHandler = (GameEventHandler)Delegate.Combine(pOldHandler, pHandler);
-            pCurrentHandler = System.Threading.Interlocked.CompareExchange(ref EH_onExtractionStarted, pNewHandler, pOldHandler);
+            pCurrentHandler = System.Threading.Interlocked.CompareExchange(ref EH_onDownloadResumed, pNewHandler, pOldHandler);
         }
         while (pCurrentHandler != pOldHandler);
     }
-    public void RemoveExtractionStarted(GameEventHandler pHandler)
+    public void RemoveDownloadResumed(GameEventHandler pHandler)
     {
         GameEventHandler pOldHandler;
-        GameEventHandler pCurrentHandler = EH_onExtractionStarted;
+        GameEventHandler pCurrentHandler = EH_onDownloadResumed;
         do
         {
             pOldHandler = pCurrentHandler;
             GameEventHandler pNewHandler = (GameEventHandler)Delegate.Remove(pOldHandler, pHandler);
-            pCurrentHandler = System.Threading.Interlocked.CompareExchange(ref EH_onExtractionStarted, pNewHandler, pOldHandler);
+            pCurrentHandler = System.Threading.Interlocked.CompareExchange(ref EH_onDownloadResumed, pNewHandler, pOldHandler);
         }
         while (pCurrentHandler != pOldHandler);
     }
@@ -921,7 +921,7 @@ public sealed class GameDownloader
                     // Initial overall percent for an install. For example, 250 pending out of 1000
                     // bytes gives 25.
                     if (IsInstalling())
-                        m_nProgress = (float)((PendingBytes / GetUpdateSize("size")) * 100f);
+                        m_nProgress = PendingBytes / GetUpdateSize("size") * 100f;
 
                     Stage = 2;
                     // 200 must come before 202. 200 starts the timers and sets the speed start
@@ -1052,15 +1052,15 @@ public sealed class GameDownloader
     /// </summary>
     private void StartTimers()
     {
-        m_pSpeedCheckTimer = new DispatcherTimer();
-        m_pSpeedCheckTimer.Tick += OnSpeedMain;
-        m_pSpeedCheckTimer.Interval = new TimeSpan(0, 0, 1);
-        m_pSpeedCheckTimer.Start();
-
         m_pSpeedTimer = new DispatcherTimer();
-        m_pSpeedTimer.Tick += OnCheckMain;
-        m_pSpeedTimer.Interval = new TimeSpan(0, 0, 0, 0, 50);
+        m_pSpeedTimer.Tick += OnSpeedTick;
+        m_pSpeedTimer.Interval = new TimeSpan(0, 0, 1);
         m_pSpeedTimer.Start();
+
+        m_pProgressTimer = new DispatcherTimer();
+        m_pProgressTimer.Tick += OnProgressTick;
+        m_pProgressTimer.Interval = new TimeSpan(0, 0, 0, 0, 50);
+        m_pProgressTimer.Start();
     }
     /// <summary>
     /// Timestamps are written here only when no update is required. Otherwise they are written when
@@ -1132,9 +1132,9 @@ public sealed class GameDownloader
         Stage = 3;
     }
     /// <summary>
-    /// Code 200 comes from OnCheckMain every 50 ms and uses the live percent. Code 202 forces 100.
+    /// Code 200 comes from OnProgressTick every 50 ms and uses the live percent. Code 202 forces 100.
     /// DownloadStep fires only when the integer percent changes, or on 202, which limits how often
-    /// it fires. 500 and 201 come from the stall detector in OnSpeedMain.
+    /// it fires. 500 and 201 come from the stall detector in OnSpeedTick.
     /// </summary>
     private void DownloadUpdateChange(object sender, ProgressChangedEventArgs e)
     {
@@ -1147,9 +1147,9 @@ public sealed class GameDownloader
             Console.Write("Updating: " + percent + " %");
 
             if (EH_onDownloadStep != null)
-                if (e.ProgressPercentage == 202 || m_LastMessage != (int)percent)
+                if (e.ProgressPercentage == 202 || m_LastPercent != (int)percent)
                 {
-                    m_LastMessage = (int)percent;
+                    m_LastPercent = (int)percent;
                     EH_onDownloadStep(this, (e.ProgressPercentage == 200 ? percent : 100));
                 }
             Tray.OnDownloadProgress(m_GameID, percent);
@@ -1161,8 +1161,8 @@ public sealed class GameDownloader
         }
         else if (e.ProgressPercentage == 201)
         {
-            if (EH_onExtractionStarted != null)
-                EH_onExtractionStarted(this);
+            if (EH_onDownloadResumed != null)
+                EH_onDownloadResumed(this);
         }
     }
     private void DownloadUpdateCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -1212,9 +1212,8 @@ public sealed class GameDownloader
                         // A successful extract adds the file's size to PendingBytes and recomputes
                         // the overall percent from it. A failed extract goes to m_vUpdateFile,
                         // which later turns completion into a retry or pause.
-                        float size = file.GetSize();
-                        PendingBytes += size;
-                        m_nProgress = (float)((PendingBytes / GetUpdateSize("size")) * 100f);
+                        PendingBytes += file.GetSize();
+                        m_nProgress = PendingBytes / GetUpdateSize("size") * 100f;
                         SetFileTimestamp(file.GetName(), file.GetDate());
                         worker.ReportProgress(200);
                     }
@@ -1426,7 +1425,7 @@ public sealed class GameDownloader
     /// 200 is reported only while the download worker is running, because ReportProgress after
     /// completion would throw.
     /// </summary>
-    private void OnCheckMain(object sender, EventArgs e)
+    private void OnProgressTick(object sender, EventArgs e)
     {
         if (DownloadWorker.IsBusy)
             DownloadWorker.ReportProgress(200);
@@ -1436,17 +1435,17 @@ public sealed class GameDownloader
     /// since the previous tick, so it is bytes per second. m_nStopCount counts consecutive
     /// zero-byte ticks and is capped at 2. Once it is 2, every further zero tick reports 500, which
     /// raises Errored. The first tick with bytes after that reports 201, which raises
-    /// ExtractionStarted, and the counter resets. Any other Stage stops both timers, so they never
+    /// DownloadResumed, and the counter resets. Any other Stage stops both timers, so they never
     /// outlive the download stage.
     /// </summary>
-    private void OnSpeedMain(object sender, EventArgs e)
+    private void OnSpeedTick(object sender, EventArgs e)
     {
         if (Stage == 2)
         {
             float speed = BytesTransferred - m_nOldLoadSize;
 
             if (speed > TopSpeed) TopSpeed = speed;
-            m_nSpeedMES = (float)speed;
+            m_nLastSpeed = speed;
 
             if (speed == 0)
             {
@@ -1490,8 +1489,8 @@ public sealed class GameDownloader
         }
         else
         {
-            m_pSpeedCheckTimer.Stop();
             m_pSpeedTimer.Stop();
+            m_pProgressTimer.Stop();
         }
 
         // This must run on every tick, including after the timers stop, so the next delta starts
@@ -1505,10 +1504,10 @@ public sealed class GameDownloader
     public float GetDownloadPercent()
     {
         if (IsInstalling())
-            return (float)((BytesCompleted / GetUpdateSize("size")) * 100);
+            return BytesCompleted / GetUpdateSize("size") * 100;
 
         System.Console.Write("Percent " + BytesCompleted + " " + GetUpdateSize("files") + " %");
-        return (float)((BytesCompleted / GetUpdateSize("files")) * 100);
+        return BytesCompleted / GetUpdateSize("files") * 100;
     }
     /// <summary>
     /// Average speed since the download stage began, in bytes per second. For example, 30,000,000
@@ -1523,7 +1522,7 @@ public sealed class GameDownloader
     }
     public float GetLastSpeed()
     {
-        return m_nSpeedMES;
+        return m_nLastSpeed;
     }
     public float GetOverallPercent()
     {
@@ -1545,11 +1544,11 @@ public sealed class GameDownloader
 
         if (IsInstalling())
         {
-            float filePercent = (float)(PendingBytes / GetUpdateSize("size") * 100);
+            float filePercent = PendingBytes / GetUpdateSize("size") * 100;
 
             float fileShare = ((float)fileSize / (float)GetUpdateSize("size"));
             float result = (int)((float)done / (float)size * (fileShare * 100));
-            m_nProgress = (float)filePercent + result;
+            m_nProgress = filePercent + result;
 
             ExtractWorker.ReportProgress(200);
         }
@@ -1573,24 +1572,23 @@ public sealed class GameDownloader
             }
         }
 
-        var lm_GameFolder = InstallFolder;
-        if (lm_GameFolder.Length > 0)
+        if (InstallFolder.Length > 0)
         {
             if (bDelete)
             {
                 try
                 {
-                    Directory.Delete(lm_GameFolder, true);
+                    Directory.Delete(InstallFolder, true);
                 }
                 catch (Exception)
                 {
                 }
             }
-            else if (Directory.Exists(lm_GameFolder))
+            else if (Directory.Exists(InstallFolder))
             {
                 try
                 {
-                    var di = new DirectoryInfo(lm_GameFolder);
+                    var di = new DirectoryInfo(InstallFolder);
                     foreach (var file in di.GetFiles("art.*").Where(p => p.Length >= 10000).ToArray())
                     {
                         try

@@ -29,7 +29,7 @@ public static partial class quameLia {
         ShowProgress(Source, ((GameDownloader)Source).GetDownloadPercent(), Localization.Translate("Download stalled", null));
     }
     // Raised when bytes flow again after a stall.
-    private static void OnExtractionStarted(object Source) {
+    private static void OnDownloadResumed(object Source) {
         ShowProgress(Source, ((GameDownloader)Source).GetDownloadPercent(), Localization.Translate("Downloading", null));
     }
     private static void OnDownloadStep(object Source, float Progress) {

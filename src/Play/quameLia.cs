@@ -94,8 +94,8 @@ public static partial class quameLia {
                 new GameDownloader.GameEventHandler(OnInitialized));
             Sync.AddErrored(
                 new GameDownloader.GameEventHandler(OnErrored));
-            Sync.AddExtractionStarted(
-                new GameDownloader.GameEventHandler(OnExtractionStarted));
+            Sync.AddDownloadResumed(
+                new GameDownloader.GameEventHandler(OnDownloadResumed));
             Sync.AddDownloadStep(
                 new GameDownloader.PercentEventHandler(OnDownloadStep));
             Sync.AddDownloadProgress(
