@@ -97,7 +97,7 @@ namespace App
                         if (GameID > 0 && GameID < Int32.MaxValue)
                         {
                             // Client is starting up; launch GameID after Hub is opened
-                            if (quameLia.State == quameLia.States.LOGGED_IN)
+                            if (quameLia.State == quameLia.States.LOGIN)
                             {
                                 quameLia.StartingGame = GameID;
                             }
@@ -142,7 +142,7 @@ namespace App
             // Bring application to front
             if (quameLia.NoWindowsOpen() == true)
             {
-                if (quameLia.State == quameLia.States.LOGGED_IN)
+                if (quameLia.State == quameLia.States.LOGIN)
                     quameLia.ShowLoginWindow(false);
                 else if (quameLia.State == quameLia.States.READY)
                     quameLia.ShowHub();

@@ -1,7 +1,7 @@
 namespace Play {
 public static partial class quameLia {
     public static class States {
-        public const int LOGGED_IN = 1;
+        public const int LOGIN = 1;
         public const int READY = 2;
     }
 

@@ -40,7 +40,7 @@ public static partial class quameLia {
 
     public static double AutoLogin_InternalID = 0;
 
-    private static int _State = 1;
+    private static int _State = States.LOGIN;
     public static bool WinXPMode = false;
 
     private static int installing_id = -1;
@@ -448,7 +448,7 @@ public static partial class quameLia {
     }
 
     public static bool CanLaunchGames() {
-        if (State != 2) return false;
+        if (State != States.READY) return false;
         return true;
     }
 
@@ -793,7 +793,7 @@ public static partial class quameLia {
     }
 
     public static void Logout() {
-        State = 1;
+        State = States.LOGIN;
         if (IsFriendListWindow()) {
             FriendList.Close();
         }
@@ -845,7 +845,7 @@ public static partial class quameLia {
             }
             if (Response.ContainsKey(StringTable.Get(1857402974))) {
                 Data = Response;
-                foreach (dynamic Game in (dynamic)Data[StringTable.Get(1857402974)]) {
+                foreach (dynamic Game in Data[StringTable.Get(1857402974)]) {
                     int gm_id = (int)Game[0];
                     string gm_name = (string)Game[1];
                     string gm_nameseo = (string)Game[2];

@@ -88,7 +88,7 @@ public class HubAndLaunchTests
     private static void Reset()
     {
         quameLia.SetInstalling(-1);
-        quameLia.State = 1;
+        quameLia.State = quameLia.States.LOGIN;
         Config.Data.Remove("game_path_7_installedpath");
         Games._games.Clear();
         Games.GameStates.Clear();
