@@ -55,14 +55,14 @@ namespace Play
 		/// <summary>  
 		/// Ping 主机 返回 Ping延迟 毫秒计，超时为 -1  
 		/// </summary>  
-		/// <param name="b"></param>  
+		/// <param name="host"></param>  
 		/// <returns></returns>  
-		private int ping(string b)
+		private int ping(string host)
 		{
 			try
 			{
 				Ping pingSender = new Ping();
-				PingReply reply = pingSender.Send(b, 2000);
+				PingReply reply = pingSender.Send(host, 2000);
 				if (reply.Status == IPStatus.Success)
 				{
 					return (int)reply.RoundtripTime;
@@ -82,7 +82,7 @@ namespace Play
         /// <returns>Dictionary<string, object></returns>  
         public Dictionary<string, object> GetDatacenter(int game_id)
         {
-			int minPing;
+			int total;
 			Dictionary<string, object> result = new Dictionary<string, object>();
 			Dictionary<string, int> pings = new Dictionary<string, int>();
 			if (quameLia.Data.ContainsKey(StringTable.ok(1857331990)))
@@ -92,52 +92,52 @@ namespace Play
 					if (quameLia.Data[StringTable.ok(1857331990)][game_id.ToString()] != null)
 					{
 						dynamic datacenters = quameLia.Data[StringTable.ok(1857331990)][game_id.ToString()].ToObject<Dictionary<string, object>>();
-						int unixPing = -1;
+						int bestTotal = -1;
 						foreach (dynamic item in datacenters)
 						{
 							string host = item.Value[StringTable.ok(1857331972)];
-							minPing = -1;
+							total = -1;
 							int host1Ping = ping(host);
 							int host2Ping = ping(host);
 							int host3Ping = ping(host);
 							// This holds the lowest of the three successful replies. It stays -1
 							// only when all three attempts fail, and then the region is skipped.
-							int num4 = -1;
+							int bestPing = -1;
 							if (host1Ping > -1)
 							{
-								if (num4 == -1 || host1Ping < num4)
+								if (bestPing == -1 || host1Ping < bestPing)
 								{
-									num4 = host1Ping;
+									bestPing = host1Ping;
 								}
 							}
 							if (host2Ping > -1)
 							{
-								if (num4 == -1 || host2Ping < num4)
+								if (bestPing == -1 || host2Ping < bestPing)
 								{
-									num4 = host2Ping;
+									bestPing = host2Ping;
 								}
 							}
 							if (host3Ping > -1)
 							{
-								if (num4 == -1 || host3Ping < num4)
+								if (bestPing == -1 || host3Ping < bestPing)
 								{
-									num4 = host3Ping;
+									bestPing = host3Ping;
 								}
 							}
-							if (num4 > -1)
+							if (bestPing > -1)
 							{
-								pings[item.Key] = num4;
+								pings[item.Key] = bestPing;
 								// A region's total is its best ping plus its listed weight. For
 								// example, pings of 40, -1 and 35 give 35, and a weight of 20
 								// makes the total 55.
-								minPing = num4 + (int)item.Value[StringTable.ok(1857331977)];
+								total = bestPing + (int)item.Value[StringTable.ok(1857331977)];
 								// The lowest total wins. On a tie the region seen first keeps its
 								// place, because only a strictly smaller total replaces it.
-								if (minPing < unixPing || unixPing == -1)
+								if (total < bestTotal || bestTotal == -1)
 								{
-									unixPing = minPing;
+									bestTotal = total;
 									result[StringTable.ok(1857399127)] = item.Key;
-									result[StringTable.ok(1857399110)] = minPing;
+									result[StringTable.ok(1857399110)] = total;
 									result[StringTable.ok(1857400136)] = item.Value[StringTable.ok(1857400136)];
 								}
 							}
