@@ -6,16 +6,15 @@ public static class HashUtil
 {
     public static string Sha256Hex(string input)
     {
-        SHA256Managed sHA256Managed = new SHA256Managed();
+        SHA256Managed sha256 = new SHA256Managed();
         string text = string.Empty;
         // The input is encoded as UTF-8. A null input throws.
-        byte[] hash = sHA256Managed.ComputeHash(System.Text.Encoding.UTF8.GetBytes(input), 0, System.Text.Encoding.UTF8.GetByteCount(input));
+        byte[] hash = sha256.ComputeHash(System.Text.Encoding.UTF8.GetBytes(input), 0, System.Text.Encoding.UTF8.GetByteCount(input));
         for (int i = 0; i < hash.Length; i++)
         {
-            byte value = hash[i];
             // Repeated string concatenation builds 32 pieces, one per hash byte. The format comes
             // from StringTable, so the output casing and width depend on it.
-            text += value.ToString(StringTable.Get(1857389837));
+            text += hash[i].ToString(StringTable.Get(1857389837));
         }
         return text;
     }

@@ -97,7 +97,7 @@ namespace App
             // Starts 20 px below the bottom of the work area and slides to 80 px above it over 1.5
             // s with a quintic ease-out. With a count of 2 it moves from Height - 60 to Height -
             // 160.
-            this.Top = SystemParameters.WorkArea.Height + 20.0 - (double)((count - 1) * 80);
+            this.Top = SystemParameters.WorkArea.Height + 20.0 - (count - 1) * 80;
             IEasingFunction easingFunction = new QuinticEase
             {
                 EasingMode = EasingMode.EaseOut
@@ -105,7 +105,7 @@ namespace App
             DoubleAnimation animation = new DoubleAnimation
             {
                 From = Top,
-                To = SystemParameters.WorkArea.Height - 80.0 - (double)((count - 1) * 80),
+                To = SystemParameters.WorkArea.Height - 80.0 - (count - 1) * 80,
                 Duration = TimeSpan.FromMilliseconds(1500.0),
                 EasingFunction = easingFunction
             };
@@ -114,7 +114,7 @@ namespace App
             // up a duration changed above: 8000 ms for type 2.
             this.timer = new DispatcherTimer();
             this.timer.Tick += new EventHandler(Timer_Tick);
-            this.timer.Interval = TimeSpan.FromMilliseconds((double)this.duration);
+            this.timer.Interval = TimeSpan.FromMilliseconds(this.duration);
             this.timer.Start();
         }
 

@@ -36,7 +36,7 @@ namespace Play
                         Req.Add(Key + "=" + Value);
                     }
 
-                    Result = (dynamic)Req[0];
+                    Result = Req[0];
                     if (Req.Count > 1)
                     {
                         for (int x = 1; x < Req.Count; x++)
@@ -98,7 +98,7 @@ namespace Play
                             try
                             {
                                 bool Error;
-                                if (deserialized["success"].GetType() == typeof(bool) || deserialized["success"].GetType() == typeof(Boolean))
+                                if (deserialized["success"].GetType() == typeof(bool))
                                 {
                                     Error = !deserialized.ContainsKey("success") || (bool)deserialized["success"] == false;
                                     if (Error == true)
@@ -175,7 +175,7 @@ namespace Play
             }
             else
             {
-                dynamic result = RemoveBOM(Raw);
+                string result = RemoveBOM(Raw);
 
                 Dictionary<string, object> deserialized = new Dictionary<string, object>();
                 try
@@ -198,7 +198,7 @@ namespace Play
                 try
                 {
                     bool Error;
-                    if (deserialized["success"].GetType() == typeof(bool) || deserialized["success"].GetType() == typeof(Boolean))
+                    if (deserialized["success"].GetType() == typeof(bool))
                     {
                         Error = !deserialized.ContainsKey("success") || (bool)deserialized["success"] == false;
                         if (Error == true)

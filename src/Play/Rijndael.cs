@@ -11,22 +11,22 @@ namespace Play
         /// </remarks>
         public static string EncryptForPHP(string text, string key)
         {
-            return (string)ExClass.PHP_AES_Encrypt(text, key);
+            return ExClass.PHP_AES_Encrypt(text, key);
         }
 
         public static string DecryptFromPHP(string text, string key)
         {
-            return (string)ExClass.PHP_AES_Decrypt(text, key);
+            return ExClass.PHP_AES_Decrypt(text, key);
         }
 
         public static string EncryptForC(string plainText, string passPhrase)
         {
-            return (string)ExClass.C_AES_Encrypt(plainText, passPhrase);
+            return ExClass.C_AES_Encrypt(plainText, passPhrase);
         }
 
         public static string DecryptFromC(string cipherText, string passPhrase)
         {
-            return (string)ExClass.C_AES_Decrypt(cipherText, passPhrase);
+            return ExClass.C_AES_Decrypt(cipherText, passPhrase);
         }
 
         /// <remarks>
@@ -37,7 +37,7 @@ namespace Play
         /// <returns>encrypted string / 암호화된 문자열 리턴</returns>
         public static string EncryptForNode(string cipherText, string passPhrase)
         {
-            return (string)ExClass.Node_AES_Encrypt(cipherText, passPhrase);
+            return ExClass.Node_AES_Encrypt(cipherText, passPhrase);
         }
     }
 }
