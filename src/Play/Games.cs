@@ -311,7 +311,7 @@ namespace Play
                     {
                         if (patchesByPath.ContainsKey((string)f["path"]))
                         {
-                            files_div.Add((JToken)patchesByPath[(string)f["path"]]);
+                            files_div.Add(patchesByPath[(string)f["path"]]);
                         }
                         else
                         {
@@ -601,7 +601,7 @@ namespace Play
             }
         }
 
-        public static void SetInstalled(int id, long disk_size = 0, string bSet = "")
+        public static void SetInstalled(int id, long disk_size = 0, string installPath = "")
         {
             if (IsGameByID(id))
             {
@@ -609,9 +609,9 @@ namespace Play
                 string fPath = string.Empty;
                 // An explicit path skips moving the last install path into the installed path. The
                 // shortcuts and uninstaller still use the explicit path.
-                if (bSet.Length > 0)
+                if (installPath.Length > 0)
                 {
-                    fPath = bSet;
+                    fPath = installPath;
                 }
                 else if (Config.IsSet("game_path_" + id + "_lastinstallpath"))
                 {
@@ -726,11 +726,11 @@ namespace Play
 
                 foreach (string s in locations)
                 {
-                    string IsDirectory = Path.Combine(s, GetGameFolderByID(id), GetPlayFileByID(id).Replace('/', '\\'));
-                    checkedPaths = checkedPaths + "Checked " + IsDirectory + " ---------------------< ";
+                    string playFile = Path.Combine(s, GetGameFolderByID(id), GetPlayFileByID(id).Replace('/', '\\'));
+                    checkedPaths = checkedPaths + "Checked " + playFile + " ---------------------< ";
                     // The first drive that has the play file wins. Its folder is recorded as both
                     // the last install path and the installed path.
-                    if (File.Exists(IsDirectory))
+                    if (File.Exists(playFile))
                     {
                         SetInstalling(id, Path.Combine(s, GetGameFolderByID(id)));
                         Games.SetInstalled(id, 0);
@@ -751,7 +751,6 @@ namespace Play
         {
             try
             {
-                double thresholdHours = DateTime.Now.Subtract(new DateTime(2017, 5, 20, 20, 0, 0)).TotalHours;
                 string clientSettingsDir = Path.Combine(Games.GetInstallFolderByID(game_id), @"client/NCTWWfIFIMsLWfAfEo==", @"Ini/OptionData.dat");
 
                 // Existing settings are never overwritten. True is returned whether or not a file
