@@ -28,7 +28,7 @@ public static class Localization
     /// Fills Languages, picks the current language, then loads its texts. The lookup order is the
     /// saved setting first, then the system UI language, then the default. Every step uses
     /// Dictionary.Add, which throws ArgumentException on a key that is already present. A second
-    /// call would therefore throw at line 18 before anything is reloaded.
+    /// call would therefore throw on the first Languages.Add before anything is reloaded.
     /// </summary>
     public static void Initialize()
     {
@@ -108,7 +108,7 @@ public static class Localization
     /// </summary>
     public static void LoadTranslations(String language)
     {
-        // These entries are added for every language, including the code tested at line 102. Their
+        // These entries are added for every language, including the code tested just below. Their
         // keys must not appear again in any language block below, or Add throws. Several of them
         // share the same text value, which Dictionary allows because only keys have to be unique.
         Translations.Add(StringTable.ok(1857391891), StringTable.ok(1857391875));
@@ -152,7 +152,7 @@ public static class Localization
         // back to the bracketed-key result of Translate.
         if (language != StringTable.ok(1857394806))
         {
-            // This code equals the value of the second Languages entry (line 19), so a language
+            // This code equals the value of the second Languages entry, so a language
             // picked from the list lands here.
             if (language == StringTable.ok(1857392001))
             {
@@ -338,11 +338,11 @@ public static class Localization
                 Translations.Add(StringTable.ok(1857405324), StringTable.ok(1857405345));
                 Translations.Add(StringTable.ok(1857405402), StringTable.ok(1857405439));
                 // Returns early so the other blocks, which reuse the same keys, never run. Without
-                // this, Add would throw on the first key at line 289.
+                // this, Add would throw on the first key of the next block.
                 return;
             }
 
-            // This code equals the value of the third Languages entry (line 20).
+            // This code equals the value of the third Languages entry.
             if (language == StringTable.ok(1857392033))
             {
                 Translations.Add(StringTable.ok(1857394809), StringTable.ok(1857405204));
@@ -526,11 +526,11 @@ public static class Localization
                 Translations.Add(StringTable.ok(1857406582), StringTable.ok(1857357077));
                 Translations.Add(StringTable.ok(1857405324), StringTable.ok(1857357106));
                 Translations.Add(StringTable.ok(1857405402), StringTable.ok(1857357137));
-                // Returns early for the same reason as line 284.
+                // Returns early for the same reason as the first block.
                 return;
             }
 
-            // This code equals the value of the fourth Languages entry (line 21).
+            // This code equals the value of the fourth Languages entry.
             if (language == StringTable.ok(1857392065))
             {
                 Translations.Add(StringTable.ok(1857394809), StringTable.ok(1857357178));
@@ -711,12 +711,12 @@ public static class Localization
                 Translations.Add(StringTable.ok(1857406582), StringTable.ok(1857373984));
                 Translations.Add(StringTable.ok(1857405324), StringTable.ok(1857374075));
                 Translations.Add(StringTable.ok(1857405402), StringTable.ok(1857373876));
-                // Returns early for the same reason as line 284.
+                // Returns early for the same reason as the first block.
                 return;
             }
 
             // The fallback block runs for every code that matched none of the branches above. That
-            // includes the default from line 25 and any unknown code passed in directly.
+            // includes the default that Initialize starts from and any unknown code passed in directly.
             Translations.Add(StringTable.ok(1857394809), StringTable.ok(1857373891));
             Translations.Add(StringTable.ok(1857395685), StringTable.ok(1857373782));
             Translations.Add(StringTable.ok(1857395542), StringTable.ok(1857373810));
