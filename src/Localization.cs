@@ -716,7 +716,7 @@ public static class Localization
             }
 
             // The fallback block runs for every code that matched none of the branches above. That
-            // includes the default that Initialize starts from and any unknown code passed in directly.
+            // includes Initialize's default and any unknown code passed in directly.
             Translations.Add(StringTable.ok(1857394809), StringTable.ok(1857373891));
             Translations.Add(StringTable.ok(1857395685), StringTable.ok(1857373782));
             Translations.Add(StringTable.ok(1857395542), StringTable.ok(1857373810));
